@@ -2,7 +2,6 @@
 // Sentry package: events at or above MinimumEventLevel are sent as Sentry events, lower ones at
 // or above MinimumBreadcrumbLevel are kept as breadcrumbs.
 using System;
-using Sentry;
 using Sentry.Serilog;
 using Serilog.Configuration;
 using Serilog.Core;
@@ -56,10 +55,9 @@ namespace Sentry.Serilog
             }
         }
 
-        // Log.CloseAndFlush disposes the sink: queued events are sent before the SDK closes.
+        // Log.CloseAndFlush disposes the sink; closing the SDK sends the queued events first.
         public void Dispose()
         {
-            SentrySdk.Flush();
             _sdk.Dispose();
         }
     }
